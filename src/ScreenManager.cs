@@ -131,8 +131,9 @@ public class ScreenManager : MonoBehaviour{
         var theScreenWidth = Screen.currentResolution.width;
         var theScreenHeight = Screen.currentResolution.height;
         int theRate;
-        // On a wider monitor the height limits the size; e.g. a 1920x1200 monitor with a 16x9 unit
-        // gives rate 133, i.e. 2128x1197, with fit scale 1.
+        // On a wider monitor the height limits the size, else the width does; e.g. a 1920x1200
+        // monitor (not wider than 16:9) with a 16x9 unit gives rate 120, i.e. 1920x1080, with fit
+        // scale 1.
         if(1 < (1f * theScreenWidth / theScreenHeight) / (1f * itsBaseWidth / itsBaseHeight)) {
             theRate = theScreenHeight / itsUnitHeight / theFitScale * theFitScale;
         } else {

@@ -2,7 +2,8 @@ using UnityEngine;
 
 public class ScreenManagerCamera : MonoBehaviour {
     /// <summary>
-    /// Fixed capacity of 10; an 11th camera throws in Awake. Instances are never removed.
+    /// Fixed capacity of 10; an 11th live camera throws in Awake. Each instance removes itself in
+    /// OnDestroy.
     /// </summary>
     static private ScreenManagerCamera[] itsInstances = new ScreenManagerCamera[10];
     static private int itsInstanceCount = 0;
@@ -21,6 +22,17 @@ public class ScreenManagerCamera : MonoBehaviour {
         itsCamera = GetComponent<Camera>();
         itsCameraRect = itsCamera.rect;
         itsBaseRect = itsCameraRect;
+    }
+
+    void OnDestroy() {
+        for(int i=0; i< itsInstanceCount; ++i) {
+            if(itsInstances[i] == this) {
+                --itsInstanceCount;
+                itsInstances[i] = itsInstances[itsInstanceCount];
+                itsInstances[itsInstanceCount] = null;
+                break;
+            }
+        }
     }
 
     void Start() {
