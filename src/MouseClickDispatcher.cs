@@ -104,7 +104,7 @@ public class MouseClickDispatcher : MonoBehaviour {
                     if(Input.GetMouseButton(itsHoldButton % 10)) {
                         if(itsHoldReceiver == itsCurrentReceiver) {
                             if(isHoldMessageEnable) {
-                                itsCurrentReceiver.MouseHold(itsHoldButton);
+                                itsCurrentReceiver.MouseButtonHold(itsHoldButton);
                             }
                         } else {
                             // Hold ends once the mouse is over a different receiver, even if the

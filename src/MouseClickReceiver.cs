@@ -109,7 +109,7 @@ public class MouseClickReceiver : MonoBehaviour {
     }
 
     /// <summary>ボタンが押され続けている</summary>
-    public void MouseHold(int theButton) {
+    public void MouseButtonHold(int theButton) {
         if(isHoldMessageEnable) {
             if(isUseDelegate) {
                 itsMouseHoldSignal(theButton);
