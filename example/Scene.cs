@@ -57,6 +57,7 @@ public class Scene {
 
         itsVersionText = Ui<Text>("VersionText", null);
         itsMessageText = Ui<Text>("MessageText", null);
+        itsMessageText.text = "駒のあるマスをクリック";
         itsRestartButton = Ui<Button>("RestartButton", null);
         itsAbortButton = Ui<Button>("AbortButton", null);
         itsHelpButton = Ui<Button>("HelpButton", null);
