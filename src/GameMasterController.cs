@@ -302,7 +302,7 @@ public class GameMasterController:MonoBehaviour {
     private IEnumerator GameRestartSequence() {
         // Difficulty is read again here, so a change made while standing by takes effect on
         // restart.
-        if(0<itsFaultCount) {
+        if(!isOpening) {
             itsFaultCount=0;
             itsMessageDisplay.text="";
         }
