@@ -30,6 +30,9 @@ public class ScreenTests {
 
     [Fact]
     public void LetterboxNarrowsOrFlattensTheMainCameraOffSixteenToNine() {
+        for(var i = 0; i < 10; ++i) {
+            Scene.Load();
+        }
         var theScene = Start();
         Screen.SetResolution(1920, 720, false);
         EngineLoop.RunSeconds(0.5f);
