@@ -78,7 +78,7 @@ public class GameMasterController:MonoBehaviour {
         for(int tv1=0;tv1<256;tv1++) {
             // After shuffling, the table holds a permutation of 0..255, so "value < n" picks
             // exactly n tiles, e.g. 72 tiles on difficulty 1.
-            itsCellController[tv1].SetExist((itsRandomTable[tv1]<itsDifficultyTable[itsDifficulty]));
+            itsCellController[tv1].SetExist(itsRandomTable[tv1]<itsDifficultyTable[itsDifficulty]);
         }
         // Refresh runs only after every SetExist, because each count reads its neighbours' state.
         for(int tv1=0;tv1<256;tv1++) {
@@ -133,65 +133,65 @@ public class GameMasterController:MonoBehaviour {
             int tv5=tv3/16;
             Transform tv6=Instantiate(tv2).transform;
             tv6.parent=tv1;
-            tv6.localPosition=new Vector3((float)tv4,(float)tv5,0);
+            tv6.localPosition=new Vector3(tv4,tv5,0);
             itsCellController[tv3]=tv6.GetComponent<GameCellController>();
         }
 
         // Game Fieldに隣接配列登録
-        int[] tv3_3=new int[8];
-        for(int tv3_1=0;tv3_1<256;tv3_1++) {
-            int tv3_2=tv3_1%16;
-            int tv3_8=tv3_1/16;
-            for(int tv3_9=0;tv3_9<8;tv3_9++) {
-                tv3_3[tv3_9]=tv3_1;
+        int[] tv7=new int[8];
+        for(int tv3=0;tv3<256;tv3++) {
+            int tv4=tv3%16;
+            int tv5=tv3/16;
+            for(int tv8=0;tv8<8;tv8++) {
+                tv7[tv8]=tv3;
             }
-            if(0<tv3_2) {
-                tv3_3[5]+=-1;
-                tv3_3[6]+=-1;
-                tv3_3[7]+=-1;
+            if(0<tv4) {
+                tv7[5]-=1;
+                tv7[6]-=1;
+                tv7[7]-=1;
             } else {
                 // -9999 stays negative even after the later row offsets are added, so a slot off
                 // the left or right edge is never mistaken for a valid index.
-                tv3_3[5]=-9999;
-                tv3_3[6]=-9999;
-                tv3_3[7]=-9999;
+                tv7[5]=-9999;
+                tv7[6]=-9999;
+                tv7[7]=-9999;
             }
-            if(tv3_2<15) {
-                tv3_3[1]+=1;
-                tv3_3[2]+=1;
-                tv3_3[3]+=1;
+            if(tv4<15) {
+                tv7[1]+=1;
+                tv7[2]+=1;
+                tv7[3]+=1;
             } else {
-                tv3_3[1]=-9999;
-                tv3_3[2]=-9999;
-                tv3_3[3]=-9999;
+                tv7[1]=-9999;
+                tv7[2]=-9999;
+                tv7[3]=-9999;
             }
-            if(0<tv3_8) {
-                tv3_3[3]+=-16;
-                tv3_3[4]+=-16;
-                tv3_3[5]+=-16;
+            if(0<tv5) {
+                tv7[3]-=16;
+                tv7[4]-=16;
+                tv7[5]-=16;
             } else {
-                tv3_3[3]=-9999;
-                tv3_3[4]=-9999;
-                tv3_3[5]=-9999;
+                tv7[3]=-9999;
+                tv7[4]=-9999;
+                tv7[5]=-9999;
             }
-            if(tv3_8<15) {
-                tv3_3[0]+=16;
-                tv3_3[1]+=16;
-                tv3_3[7]+=16;
+            if(tv5<15) {
+                tv7[0]+=16;
+                tv7[1]+=16;
+                tv7[7]+=16;
             } else {
-                tv3_3[0]=-9999;
-                tv3_3[1]=-9999;
-                tv3_3[7]=-9999;
+                tv7[0]=-9999;
+                tv7[1]=-9999;
+                tv7[7]=-9999;
             }
-            GameCellController[] tv3_4=new GameCellController[8];
-            for(int tv3_5=0;tv3_5<8;tv3_5++) {
-                if(0<=tv3_3[tv3_5]) {
-                    tv3_4[tv3_5]=itsCellController[tv3_3[tv3_5]];
+            GameCellController[] tv9=new GameCellController[8];
+            for(int tv8=0;tv8<8;tv8++) {
+                if(0<=tv7[tv8]) {
+                    tv9[tv8]=itsCellController[tv7[tv8]];
                 } else {
-                    tv3_4[tv3_5]=null;
+                    tv9[tv8]=null;
                 }
             }
-            itsCellController[tv3_1].SetUp(this,tv3_1,tv3_4);
+            itsCellController[tv3].SetUp(this,tv3,tv9);
         }
     }
 
@@ -312,7 +312,7 @@ public class GameMasterController:MonoBehaviour {
         NextRandomTable();
         itsDifficulty=itsSettingManager.GetDifficulty();
         for(int tv1=0;tv1<256;tv1++) {
-            itsCellController[tv1].SetExist((itsRandomTable[tv1]<itsDifficultyTable[itsDifficulty]));
+            itsCellController[tv1].SetExist(itsRandomTable[tv1]<itsDifficultyTable[itsDifficulty]);
         }
         for(int tv1=0;tv1<256;tv1++) {
             itsCellController[tv1].Refresh();
