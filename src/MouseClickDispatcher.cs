@@ -80,10 +80,10 @@ public class MouseClickDispatcher : MonoBehaviour {
                     theButton = -1;
                 }
                 if(0 <= theButton) {
-                    var theFewSecondsAgo = Time.time;
+                    var theCurrentTime = Time.time;
                     // A second press within 0.5 s, on the same receiver, moved less than 3 pixels,
                     // is sent as button + 10 (10 or 11).
-                    if(theFewSecondsAgo < itsMouseTime + 0.5f && itsStayFlag) {
+                    if(theCurrentTime < itsMouseTime + 0.5f && itsStayFlag) {
                         if((Input.mousePosition - itsMousePosition).magnitude < 3) {
                             theButton += 10;
                         }
@@ -91,7 +91,7 @@ public class MouseClickDispatcher : MonoBehaviour {
                     itsCurrentReceiver.MouseButton(theButton);
 
                     itsMousePosition = Input.mousePosition;
-                    itsMouseTime = theFewSecondsAgo;
+                    itsMouseTime = theCurrentTime;
                     itsStayFlag = true;
                     itsHoldButton = theButton;
                     itsHoldReceiver = itsCurrentReceiver;
