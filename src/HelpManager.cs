@@ -28,7 +28,7 @@ public class HelpManager:MonoBehaviour {
             }
             itsPage=theValue;
             // Marker x = -200 + page*90, which puts it over each button: -200, -110, -20, 70.
-            itsMarkerTransform.localPosition=new Vector3((-200+(itsPage*90)),-210,0);
+            itsMarkerTransform.localPosition=new Vector3(-200+itsPage*90,-210,0);
             itsPageButton[itsPage].interactable=false;
             // The text is read from its asset on first display only.
             if(itsHelpString[itsPage]==null) {
